@@ -30,6 +30,8 @@ namespace mToolbox
 
             _b_showAlphaBackground = true;
 
+            Layout();
+
             //
             // Form Title
             //
@@ -135,8 +137,6 @@ namespace mToolbox
                     DrawText(_s_changelog[i], new Rectangle(_rect_changelog[i].X + _i_itemOffsetX, _rect_changelog[i].Y, _rect_changelog[i].Width, _rect_changelog[i].Height), tinyRegF, blackBrush, TextDirection.Left, g);
                     DrawText(_s_todo[i], new Rectangle(_rect_todo[i].X + _i_itemOffsetX, _rect_todo[i].Y, _rect_todo[i].Width, _rect_todo[i].Height), tinyRegF, blackBrush, TextDirection.Left, g);
                 }
-
-                g.Dispose();
             }
         }
 

@@ -48,7 +48,7 @@ namespace mToolbox
             //
             try
             {
-                this._bmp_background = new Bitmap(path + @"\gfx\background.png");
+                this._bmp_background = new Bitmap(path + @"/gfx/background.png");
             }
             catch (Exception)
             {
@@ -372,8 +372,6 @@ namespace mToolbox
                     new Rectangle(_rect_help.X + _i_itemOffsetX, _rect_help.Y, _rect_help.Width, _rect_help.Height),
                     new Size(_i_cornerSmall, _i_cornerSmall), utilities.RectangleCorners.All, "?",
                     hugeBF, options._itemFontColor, utilities.TextDirection.Center);
-
-                g.Dispose();
             }
         }
 
@@ -443,17 +441,17 @@ namespace mToolbox
             //
             if (_b_play && _b_record)
             {
-                if (!Directory.Exists(path + @"\logfiles\"))
+                if (!Directory.Exists(path + @"/logfiles/"))
                 {
-                    Directory.CreateDirectory(path + @"\logfiles\");
+                    Directory.CreateDirectory(path + @"/logfiles/");
                 }
 
-                if (File.Exists(path + "\\logfiles\\" + DateTime.Now.Date.ToString("yyyyMMdd") + "_sensor.log"))
+                if (File.Exists(path + "/logfiles/" + DateTime.Now.Date.ToString("yyyyMMdd") + "_sensor.log"))
                 {
                     _b_alreadyRecorded = true;
                 }
 
-                StreamWriter sw_Log = new StreamWriter(path + "\\logfiles\\" + DateTime.Now.Date.ToString("yyyyMMdd") + "_sensor.log", _b_alreadyRecorded, System.Text.Encoding.GetEncoding(1252));
+                StreamWriter sw_Log = new StreamWriter(path + "/logfiles/" + DateTime.Now.Date.ToString("yyyyMMdd") + "_sensor.log", _b_alreadyRecorded, System.Text.Encoding.GetEncoding(1252));
 
                 try
                 {

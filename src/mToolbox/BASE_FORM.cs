@@ -21,8 +21,8 @@ namespace mToolbox
         public BASE_FORM _bForm_previousScreen;
         public BASE_FORM _bForm_nextScreen;
 
-        public static string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-        public static string langINI = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\lang.ini";
+        public static string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+        public static string langINI = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"/lang.ini";
         #endregion
         #region ints & objects for managing drawing
         public object _o_itemIsType;
@@ -220,6 +220,7 @@ namespace mToolbox
         }
         protected override void Dispose(bool disposing)
         {
+            if (IsDisposed) { return; }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -359,7 +360,7 @@ namespace mToolbox
                     }
                     _i_itemOffsetY += _i_scrollY;
                     Invalidate();
-                    _bForm_previousScreen.Invalidate();
+                    if (_bForm_previousScreen != null) { _bForm_previousScreen.Invalidate(); }
                     Application.DoEvents();
                     if (_i_scrollY < 0) { _i_scrollY += (int)(1); }
                     if (_i_scrollY > 0) { _i_scrollY -= (int)(1); }
@@ -369,6 +370,7 @@ namespace mToolbox
         }
         private void EVT_MOUSEMOVE(object sender, MouseEventArgs e)
         {
+            if (e.Button == MouseButtons.None) { return; }
             _i_clickTimeout++;
             if (_i_clickTimeout > 6) { _b_isClick = false; }
             if (_i_clickTimeout == 15)
@@ -510,6 +512,8 @@ namespace mToolbox
             this.AutoScroll = true;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(240, 294);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Controls.Add(this.tbTextInput);
             this.ForeColor = System.Drawing.Color.Black;
             this.Name = "BASE_FORM";

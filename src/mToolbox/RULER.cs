@@ -18,7 +18,7 @@ namespace mToolbox
 
             try
             {
-                _bmp_background = new Bitmap(path + "\\gfx\\background.png");
+                _bmp_background = new Bitmap(path + "/gfx/background.png");
             }
             catch (Exception) { }
 
@@ -296,6 +296,7 @@ namespace mToolbox
             {
                 _b_screen = true;
                 _i_ppi = (int)mTB.GetValue("PixelPerInch");
+                Layout();
                 this.Invalidate();
             }
         }
@@ -364,6 +365,7 @@ namespace mToolbox
 
                     _i_ppi = Convert.ToInt32(Math.Sqrt((width * width) + (height * height)) / (digits));
                     mTB.SetValue("PixelPerInch", _i_ppi);
+                    Layout();
                     _b_screen = true;
 
                     Cursor.Current = Cursors.Default;

@@ -45,7 +45,7 @@ namespace mToolbox
             InitializeComponent();
             _DBFR = new _DOUBLEBUFFER(0, 0, Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
             try
-            { _bmp_background = new Bitmap(path + @"\gfx\background.png"); }
+            { _bmp_background = new Bitmap(path + @"/gfx/background.png"); }
             catch(Exception ex) { }
             _bmp_logo = Properties.Resources.mToolbox;
             Layout();
@@ -92,7 +92,6 @@ namespace mToolbox
                 iA.SetColorKey(_bmp_logo.GetPixel(0, 0), _bmp_logo.GetPixel(0, 0));
                 g.DrawImage(_bmp_logo, new Rectangle(_rect_logo.X + _i_itemOffsetX, _rect_logo.Y, _rect_logo.Width, _rect_logo.Height), 0, 0, _bmp_logo.Width, _bmp_logo.Height, GraphicsUnit.Pixel, iA);
                 DrawText("Copyright '09 by Ridgeway", new Rectangle(_rect_copyright.X + _i_itemOffsetX, _rect_copyright.Y, _rect_copyright.Width, _rect_copyright.Height), tinyRegF, blackBrush, TextDirection.Center, g);
-                g.Dispose();
             }
         }
     }

@@ -20,7 +20,7 @@ namespace mToolbox{
 			//set background
 			try
 			{
-				_bmp_background = new Bitmap(path+@"\gfx\background.png");
+				_bmp_background = new Bitmap(path+@"/gfx/background.png");
 			}catch(Exception){}
 			
 			gpsH = new GPSHandler(this);
@@ -78,8 +78,6 @@ namespace mToolbox{
 			g.FillRectangle(whiteBrush, new Rectangle(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50));
 			DrawText(GetValueFromIni("mtb_exit"), new RectangleF(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50), smallBF, blackBrush, TextDirection.Center,g);
 			g.DrawRectangle(new Pen(Color.Black), new Rectangle(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50));
-			
-			g.Dispose();
 		}
 
 		protected override void Dispose( bool disposing )

@@ -51,14 +51,14 @@ namespace mToolbox
 
 			try
 			{
-				_bmp_background = new Bitmap(path+"\\gfx\\background.png");
+				_bmp_background = new Bitmap(path+"/gfx/background.png");
 			}catch(Exception){}
 			
-			_img_horiTube = new Bitmap(path+"\\gfx\\horizontaltube.png");
-			_img_veriTube = new Bitmap(path+"\\gfx\\verticaltube.png");
-			_img_horiPointer = new Bitmap(path+"\\gfx\\pointer.png");
-			_img_veriPointer = new Bitmap(path+"\\gfx\\veripointer.png");
-			_img_compass = new Bitmap(path+"\\gfx\\waterlevel_round.png");
+			_img_horiTube = new Bitmap(path+"/gfx/horizontaltube.png");
+			_img_veriTube = new Bitmap(path+"/gfx/verticaltube.png");
+			_img_horiPointer = new Bitmap(path+"/gfx/pointer.png");
+			_img_veriPointer = new Bitmap(path+"/gfx/veripointer.png");
+			_img_compass = new Bitmap(path+"/gfx/waterlevel_round.png");
 
 			WaterLevel_Timer();
 			_d_angleOffset = gsen.PointerPosition();
@@ -279,9 +279,6 @@ namespace mToolbox
 		        drawBars(g);
 		        drawLines(g);
 		        drawText(g);
-		 
-			
-				g.Dispose();
 			}
 		}
 		

@@ -10,7 +10,7 @@ namespace mToolbox
 {
     class utilities
     {
-        public static string langINI = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\lang.ini";
+        public static string langINI = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"/lang.ini";
 
 		[DllImport("coredll.dll")]
         public static extern int AlphaBlend(IntPtr hdcDest, int xDest, int yDest, int cxDest, int cyDest, IntPtr hdcSrc, int xSrc, int ySrc, int cxSrc, int cySrc, BlendFunction blendFunction);

@@ -98,8 +98,6 @@ namespace mToolbox
                                                                 _rect_helpText[i].Y,
                                                                 _rect_helpText[i].Width,
                                                                 _rect_helpText[i].Height));              
-                           
-                g.Dispose();
             }
         }
 

@@ -59,7 +59,7 @@ namespace mToolbox
 
             try
             {
-                _bmp_background = new Bitmap(path + "\\gfx\\background.png");
+                _bmp_background = new Bitmap(path + "/gfx/background.png");
             }
             catch (Exception)
             {
@@ -342,8 +342,6 @@ namespace mToolbox
                 #endregion
 
                 #endregion
-
-                g.Dispose();
             }
         }
     }

@@ -24,7 +24,7 @@ namespace mToolbox{
 			//set background
 			try
 			{
-				_bmp_background = new Bitmap(path+@"\gfx\background.png");
+				_bmp_background = new Bitmap(path+@"/gfx/background.png");
 			}catch(Exception){}
 			
 			mySensor.BrightnessChanged += new Sensors.BrightnessChangedHandler(mySensor_BrightnessChanged);
@@ -107,8 +107,6 @@ namespace mToolbox{
 
 			DrawText(GetValueFromIni("mtb_brightness") + " " + _s_brightness, new Rectangle(_rect_brightness.X + _i_itemOffsetX, _rect_brightness.Y, _rect_brightness.Width, _rect_brightness.Height),bigBF, blackBrush, TextDirection.Center,g);
 			DrawText(_d_lumens.ToString("F3") + " "+GetValueFromIni("mtb_lumens"), new Rectangle(_rect_lumens.X + _i_itemOffsetX, _rect_lumens.Y, _rect_lumens.Width, _rect_lumens.Height/2), bigBF, blackBrush, TextDirection.Center, g);
-			
-			g.Dispose();
 		}
 
 		void mySensor_BrightnessChanged(Sensors.ILightSensor sender)

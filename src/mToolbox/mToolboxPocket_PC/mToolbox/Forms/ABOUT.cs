@@ -61,7 +61,7 @@ namespace mToolbox
 
             try
             {
-                _bmp_background = new Bitmap(BASE_FORM.path + @"\gfx\background.png");
+                _bmp_background = new Bitmap(BASE_FORM.path + @"/gfx/background.png");
             }
             catch (Exception ex_background)
             {
@@ -667,8 +667,6 @@ namespace mToolbox
                     TextDirection.Left,
 
                     g);
-
-                g.Dispose();
             }
         }
 

@@ -89,7 +89,7 @@ namespace mToolbox
 
             try
             {
-                _bmp_background = new Bitmap(BASE_FORM.path + @"\gfx\background.png");
+                _bmp_background = new Bitmap(BASE_FORM.path + @"/gfx/background.png");
             }
             catch (Exception ex_background)
             {
@@ -519,8 +519,6 @@ namespace mToolbox
                     _rect_exit.Width,
 
                     _rect_exit.Height));
-
-                g.Dispose();
             }
         }
 

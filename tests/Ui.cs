@@ -1,0 +1,86 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using mToolbox;
+
+namespace mToolbox.Tests
+{
+    // Reaches the forms' private parts and plays the stylus and the sensors.
+    static class Ui
+    {
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static FieldInfo FieldOf(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, All | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            return (T)FieldOf(o.GetType(), name).GetValue(o);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            FieldOf(o.GetType(), name).SetValue(o, value);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            Type t = o as Type ?? o.GetType();
+            return t.GetMethod(name, All).Invoke(o is Type ? null : o, args);
+        }
+
+        public static void Tap(BASE_FORM form, string rectangle)
+        {
+            Rectangle r = Get<Rectangle>(form, rectangle);
+            form.EVT_UP(r.X + r.Width / 2, r.Y + r.Height / 2);
+        }
+
+        public static void Paint(BASE_FORM form)
+        {
+            using (Bitmap screen = new Bitmap(form.Width, form.Height))
+            using (Graphics g = Graphics.FromImage(screen))
+                Call(form, "OnPaint", new PaintEventArgs(g, form.ClientRectangle));
+        }
+
+        public static void Mouse(BASE_FORM form, string what, MouseButtons button, int x, int y)
+        {
+            Call(form, "OnMouse" + what, new MouseEventArgs(button, 0, x, y, 0));
+        }
+
+        public static void Sensor(string file, string text)
+        {
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), text);
+        }
+
+        public static void Pump(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+                Application.DoEvents();
+        }
+
+        // answers every modal dialog (the MessageBoxes) with OK while the test waits
+        public static Timer AnswerDialogs()
+        {
+            Timer t = new Timer();
+            t.Interval = 100;
+            t.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    f.DialogResult = DialogResult.OK;
+            };
+            t.Start();
+            return t;
+        }
+    }
+}
