@@ -287,7 +287,8 @@ namespace mToolbox.Tests
         {
             SELECTION menu = Program.SELECTION;
             menu._bForm_previousScreen = null;
-            Ui.Mouse(menu, "Move", MouseButtons.None, 100, 200);
+            for (int y = 100; y <= 200; y += 10)
+                Ui.Mouse(menu, "Move", MouseButtons.None, 100, y);
             Assert.AreEqual(menu._i_regionStartY, menu._i_itemOffsetY);
 
             Ui.Mouse(menu, "Down", MouseButtons.Left, 100, 100);

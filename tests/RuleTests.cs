@@ -78,17 +78,17 @@ namespace mToolbox.Tests
         public void Angle_BothSignsOfXAndYTakeTheirSideOfTheOffsetTable()
         {
             sensor s = new sensor();
-            s.gvec.X = 4.9;
-            s.gvec.Y = -2.5;
+            s.gvec.X = 2.0;
+            s.gvec.Y = -1.0;
             double[] angle = s.PointerPosition();
-            Assert.AreEqual(27.0, angle[0], 0.05);
-            Assert.AreEqual(-14.16, angle[1], 0.05);
+            Assert.AreEqual(11.17, angle[0], 0.01);
+            Assert.AreEqual(-5.58, angle[1], 0.01);
 
-            s.gvec.X = -4.9;
-            s.gvec.Y = 2.5;
+            s.gvec.X = -2.0;
+            s.gvec.Y = 1.0;
             angle = s.PointerPosition();
-            Assert.AreEqual(-27.0, angle[0], 0.05);
-            Assert.AreEqual(14.16, angle[1], 0.05);
+            Assert.AreEqual(-11.17, angle[0], 0.01);
+            Assert.AreEqual(5.58, angle[1], 0.01);
         }
 
         [Test]
