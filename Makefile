@@ -11,7 +11,7 @@ bin/libcoredll.so: stubs/coredll/coredll.c
 
 test: build
 	$(XBUILD) tests/mToolbox.Tests.csproj
-	HOME=$$(mktemp -d) timeout 600 xvfb-run -a -s "-screen 0 240x320x24" nunit-console -nologo -noshadow tests/bin/mToolbox.Tests.dll
+	T=$$(mktemp -d) && HOME=$$T TMPDIR=$$T timeout 600 xvfb-run -a -s "-screen 0 240x320x24" nunit-console -nologo -noshadow tests/bin/mToolbox.Tests.dll
 
 run: build
 	cd bin && mono mToolbox.exe
