@@ -100,7 +100,7 @@ namespace mToolbox.Tests
         {
             RULER r = Program.RULER;
             Rectangle screen = Screen.PrimaryScreen.Bounds;
-            RuleTests.Setup(r, "2.8");
+            Ui.RulerSetup(r, "2.8");
             Assert.AreEqual((int)Math.Round(Math.Sqrt(screen.Width * screen.Width + screen.Height * screen.Height) / 2.8),
                 flags.GetValue("PixelPerInch"));
         }
@@ -108,7 +108,7 @@ namespace mToolbox.Tests
         [Test]
         public void Ruler_SwapsItsScalesHidesTheBarAndCalculationReturnsToSetup()
         {
-            RULER r = RuleTests.SetUpRuler(143);
+            RULER r = Ui.SetUpRuler(143);
             Ui.Set(r, "_b_ruler", true);
             Ui.Tap(r, "_rect_inch");
             Assert.IsTrue(Ui.Get<bool>(r, "_b_inch"));
@@ -128,7 +128,7 @@ namespace mToolbox.Tests
         [Test]
         public void AngleMeter_ShowsTheGSensorAnglesBesideItsCentreAndHolds()
         {
-            RULER r = RuleTests.SetUpRuler(143);
+            RULER r = Ui.SetUpRuler(143);
             Ui.Set(r, "_b_ruler", true);
             Ui.Set(r, "_b_hold", false);
             Ui.Tap(r, "_rect_angle");
@@ -161,23 +161,12 @@ namespace mToolbox.Tests
         public void ShockSensor_RecordAppendsTheAxesToTheDaysLog()
         {
             SHOCK_SENSOR s = Program.SHOCK_SENSOR;
-            string log = RuleTests.FreshLog();
+            bool playing;
             Ui.Sensor("gsensor.txt", "4.9 -2.5 8.1");
-            Ui.Tap(s, "_rect_record");
-            try
-            {
-                Assert.IsTrue(Ui.Get<Timer>(s, "tmrUpdate").Enabled);
-                Ui.Call(s, "SensorUpdate", null, EventArgs.Empty);
-                Ui.Call(s, "SensorUpdate", null, EventArgs.Empty);
-                string[] lines = File.ReadAllLines(log);
-                Assert.AreEqual(2, lines.Length);
-                StringAssert.EndsWith(" | [Axis X] 4.9 | [Axis Y] -2.5 | [Axis Z] 8.1", lines[1]);
-            }
-            finally
-            {
-                Ui.Tap(s, "_rect_record");
-                Ui.Tap(s, "_rect_play");
-            }
+            string[] lines = Ui.Record(s, 2, out playing);
+            Assert.IsTrue(playing);
+            Assert.AreEqual(2, lines.Length);
+            StringAssert.EndsWith(" | [Axis X] 4.9 | [Axis Y] -2.5 | [Axis Z] 8.1", lines[1]);
             Assert.IsFalse(Ui.Get<Timer>(s, "tmrUpdate").Enabled);
         }
 

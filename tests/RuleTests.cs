@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Microsoft.Win32;
 using NUnit.Framework;
@@ -12,33 +11,6 @@ namespace mToolbox.Tests
     public class RuleTests
     {
         static RegistryKey flags = Program.SELECTION.mTB;
-
-        // the ruler's setup screen, as "calculation" leaves it, given the input and Calculate tapped
-        public static void Setup(RULER r, string input)
-        {
-            flags.DeleteValue("PixelPerInch", false);
-            Ui.Set(r, "_b_screen", false);
-            r.tbTextInput.Text = input;
-            Ui.Tap(r, "_rect_calculate");
-        }
-
-        public static RULER SetUpRuler(int pixelPerInch)
-        {
-            RULER r = Program.RULER;
-            flags.SetValue("PixelPerInch", pixelPerInch);
-            Ui.Set(r, "_b_screen", false);
-            BASE_FORM._DOUBLEBUFFER buffer = r._DBFR;
-            r.EVT_DRAW(buffer._G);
-            Assert.IsTrue(Ui.Get<bool>(r, "_b_screen"));
-            return r;
-        }
-
-        public static string FreshLog()
-        {
-            string log = Path.Combine(BASE_FORM.path, "logfiles", DateTime.Now.ToString("yyyyMMdd") + "_sensor.log");
-            if (File.Exists(log)) File.Delete(log);
-            return log;
-        }
 
         [Test]
         public void Menu_AFlagAtZeroDropsItsEntryAndSettingsStays()
@@ -95,16 +67,16 @@ namespace mToolbox.Tests
         public void RulerSetup_DiagonalsScaleIntoOneToTenInchesAndInputsWithoutDigitsStoreNothing()
         {
             RULER r = Program.RULER;
-            Setup(r, "2.8");
+            Ui.RulerSetup(r, "2.8");
             object expected = flags.GetValue("PixelPerInch");
             foreach (string input in new[] { "0.28", "28", "2.8 inch" })
             {
-                Setup(r, input);
+                Ui.RulerSetup(r, input);
                 Assert.AreEqual(expected, flags.GetValue("PixelPerInch"), input);
             }
             foreach (string input in new[] { "", "abc" })
             {
-                Setup(r, input);
+                Ui.RulerSetup(r, input);
                 Assert.IsNull(flags.GetValue("PixelPerInch"), input);
                 Assert.IsFalse(Ui.Get<bool>(r, "_b_screen"), input);
             }
@@ -124,20 +96,9 @@ namespace mToolbox.Tests
         [Test]
         public void ShockSensor_ReadingsBeyondTheSensorsRangeAreClipped()
         {
-            SHOCK_SENSOR s = Program.SHOCK_SENSOR;
-            string log = FreshLog();
+            bool playing;
             Ui.Sensor("gsensor.txt", "12 -15 3");
-            Ui.Tap(s, "_rect_record");
-            try
-            {
-                Ui.Call(s, "SensorUpdate", null, EventArgs.Empty);
-            }
-            finally
-            {
-                Ui.Tap(s, "_rect_record");
-                Ui.Tap(s, "_rect_play");
-            }
-            StringAssert.EndsWith(" | [Axis X] 9.8 | [Axis Y] -9.8 | [Axis Z] 3", File.ReadAllLines(log).Single());
+            StringAssert.EndsWith(" | [Axis X] 9.8 | [Axis Y] -9.8 | [Axis Z] 3", Ui.Record(Program.SHOCK_SENSOR, 1, out playing).Single());
         }
     }
 }

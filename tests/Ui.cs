@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using NUnit.Framework;
 using mToolbox;
 
 namespace mToolbox.Tests
@@ -55,6 +56,47 @@ namespace mToolbox.Tests
         public static void Mouse(BASE_FORM form, string what, MouseButtons button, int x, int y)
         {
             Call(form, "OnMouse" + what, new MouseEventArgs(button, 0, x, y, 0));
+        }
+
+        // the ruler's setup screen, as "calculation" leaves it, given the input and Calculate tapped
+        public static void RulerSetup(RULER r, string input)
+        {
+            Program.SELECTION.mTB.DeleteValue("PixelPerInch", false);
+            Set(r, "_b_screen", false);
+            r.tbTextInput.Text = input;
+            Tap(r, "_rect_calculate");
+        }
+
+        // the ruler once set up, after the paint that picks up the stored value
+        public static RULER SetUpRuler(int pixelPerInch)
+        {
+            RULER r = Program.RULER;
+            Program.SELECTION.mTB.SetValue("PixelPerInch", pixelPerInch);
+            Set(r, "_b_screen", false);
+            BASE_FORM._DOUBLEBUFFER buffer = r._DBFR;
+            r.EVT_DRAW(buffer._G);
+            Assert.IsTrue(Get<bool>(r, "_b_screen"));
+            return r;
+        }
+
+        // Record on the shock sensor for the readings, then Record and Play off: the day's fresh log
+        public static string[] Record(SHOCK_SENSOR s, int readings, out bool playing)
+        {
+            string log = Path.Combine(BASE_FORM.path, "logfiles", DateTime.Now.ToString("yyyyMMdd") + "_sensor.log");
+            if (File.Exists(log)) File.Delete(log);
+            Tap(s, "_rect_record");
+            try
+            {
+                playing = Get<Timer>(s, "tmrUpdate").Enabled;
+                for (int i = 0; i < readings; i++)
+                    Call(s, "SensorUpdate", null, EventArgs.Empty);
+            }
+            finally
+            {
+                Tap(s, "_rect_record");
+                Tap(s, "_rect_play");
+            }
+            return File.ReadAllLines(log);
         }
 
         public static void Sensor(string file, string text)
