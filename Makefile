@@ -1,5 +1,6 @@
 # Builds mToolbox and its stand-ins into bin/, runs the tests, starts the program.
 XBUILD = xbuild /nologo /verbosity:minimal
+export FONTCONFIG_FILE = $(CURDIR)/fonts.conf
 
 build: bin/libcoredll.so
 	$(XBUILD) stubs/IExplorer/IExplorer.csproj
