@@ -261,14 +261,23 @@ namespace mToolbox.Tests
             Assert.IsTrue(menu.Visible);
             Assert.IsFalse(l.Visible);
 
-            menu.Hide();
-            l.Show();
-            Ui.Mouse(l, "Down", MouseButtons.Left, 10, 100);
-            for (int x = 10; x <= 210; x += 10)
-                Ui.Mouse(l, "Move", MouseButtons.Left, x, 100);
-            Ui.Mouse(l, "Up", MouseButtons.Left, 210, 100);
-            Assert.IsTrue(menu.Visible);
-            l.Hide();
+            bool setting = l._b_animations;
+            foreach (bool animations in new[] { false, true })
+            {
+                l._b_animations = animations;
+                l._i_itemOffsetX = 0;
+                menu.Hide();
+                l.Show();
+                l.BringToFront();
+                Ui.Mouse(l, "Down", MouseButtons.Left, 10, 100);
+                for (int x = 10; x <= 210; x += 10)
+                    Ui.Mouse(l, "Move", MouseButtons.Left, x, 100);
+                Ui.Mouse(l, "Up", MouseButtons.Left, 210, 100);
+                Assert.IsTrue(menu.Visible);
+                Assert.Greater(Ui.Stacking(menu), Ui.Stacking(l), "the menu in front, animations " + animations);
+                l.Hide();
+            }
+            l._b_animations = setting;
         }
 
         [Test]

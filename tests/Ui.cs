@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using NUnit.Framework;
 using mToolbox;
@@ -97,6 +98,22 @@ namespace mToolbox.Tests
                 Tap(s, "_rect_play");
             }
             return File.ReadAllLines(log);
+        }
+
+        [DllImport("libX11")]
+        static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
+        // the place of the form's X window among the screen's windows, the bottom one first
+        public static int Stacking(Form form)
+        {
+            IntPtr display = (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("DisplayHandle", All).GetValue(null);
+            IntPtr root, window, children;
+            int count;
+            XQueryTree(display, form.Handle, out root, out window, out children, out count);
+            XQueryTree(display, root, out root, out root, out children, out count);
+            for (int i = 0; i < count; i++)
+                if (Marshal.ReadIntPtr(children, i * IntPtr.Size) == window) return i;
+            throw new ArgumentException(form.Name);
         }
 
         public static void Sensor(string file, string text)

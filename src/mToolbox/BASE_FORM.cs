@@ -413,6 +413,7 @@ namespace mToolbox
                 else if (_bForm_previousScreen != null)
                 {
                     _bForm_previousScreen.Show();
+                    _bForm_previousScreen.BringToFront();
                 }
                 #endregion
                 _i_itemOffsetY += _i_mouseOffsetY;
@@ -465,6 +466,7 @@ namespace mToolbox
             _b_isAnimating = false;
             FormToOpen._i_itemOffsetX = 0;
             FormToOpen.Show();
+            FormToOpen.BringToFront();
             FormToOpen.Invalidate();
             Application.DoEvents();
         }
