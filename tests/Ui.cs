@@ -106,7 +106,7 @@ namespace mToolbox.Tests
         // the place of the form's X window among the screen's windows, the bottom one first
         public static int Stacking(Form form)
         {
-            IntPtr display = (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("DisplayHandle", All).GetValue(null);
+            IntPtr display = (IntPtr)FieldOf(typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "DisplayHandle").GetValue(null);
             IntPtr root, window, children;
             int count;
             XQueryTree(display, form.Handle, out root, out window, out children, out count);
