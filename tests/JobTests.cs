@@ -295,6 +295,22 @@ namespace mToolbox.Tests
             Assert.Greater(menu._i_itemOffsetY, menu._i_regionStartY);
             Ui.Mouse(menu, "Up", MouseButtons.Left, 100, 180);
             Assert.AreEqual(menu._i_regionStartY, menu._i_itemOffsetY);
+
+            // a screen without items has nothing to spring back: the release ends there
+            LIGHT_SENSOR l = Program.LIGHT_SENSOR;
+            l._i_itemOffsetX = 0;
+            bool spinning = false;
+            using (Timer stop = new Timer())
+            {
+                stop.Interval = 2000;
+                stop.Tick += delegate { spinning = true; l._i_itemOffsetY = l._i_regionStartY; };
+                stop.Start();
+                Ui.Mouse(l, "Down", MouseButtons.Left, 100, 100);
+                for (int y = 100; y <= 180; y += 5)
+                    Ui.Mouse(l, "Move", MouseButtons.Left, 100, y);
+                Ui.Mouse(l, "Up", MouseButtons.Left, 100, 180);
+            }
+            Assert.IsFalse(spinning);
         }
 
         [Test]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using NUnit.Framework;
 using mToolbox;
@@ -76,7 +77,12 @@ namespace mToolbox.Tests
             }
             foreach (string input in new[] { "", "abc" })
             {
-                Ui.RulerSetup(r, input);
+                using (Timer answer = Ui.AnswerDialogs())
+                {
+                    Ui.RulerSetup(r, input);
+                    Assert.AreEqual(1, answer.Tag, "the error shown for " + input);
+                }
+                Assert.AreEqual(Cursors.Default, Cursor.Current, input);
                 Assert.IsNull(flags.GetValue("PixelPerInch"), input);
                 Assert.IsFalse(Ui.Get<bool>(r, "_b_screen"), input);
             }

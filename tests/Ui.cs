@@ -128,15 +128,19 @@ namespace mToolbox.Tests
                 Application.DoEvents();
         }
 
-        // answers every modal dialog (the MessageBoxes) with OK while the test waits
+        // answers every modal dialog (the MessageBoxes) with OK while the test waits; Tag counts them
         public static Timer AnswerDialogs()
         {
             Timer t = new Timer();
             t.Interval = 100;
+            t.Tag = 0;
             t.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                {
                     f.DialogResult = DialogResult.OK;
+                    t.Tag = (int)t.Tag + 1;
+                }
             };
             t.Start();
             return t;

@@ -287,22 +287,22 @@ namespace mToolbox
                 // background
                 //
                 g.FillRectangle(whiteBrush, new Rectangle(_rect_background.X + _i_itemOffsetX, _rect_background.Y, _rect_background.Width, _rect_background.Height));
-                g.DrawRectangle(new Pen(Color.Black, 2.0f), new Rectangle(_rect_background.X + _i_itemOffsetX, _rect_background.Y, _rect_background.Width, _rect_background.Height));
-                g.DrawLine(new Pen(Color.Black, 2.0f),
+                g.DrawRectangle(options._blackLinePen_2, new Rectangle(_rect_background.X + _i_itemOffsetX, _rect_background.Y, _rect_background.Width, _rect_background.Height));
+                g.DrawLine(options._blackLinePen_2,
                     _rect_background.X + _i_itemOffsetX, _rect_background.Y + (_rect_background.Height / 2), _rect_background.Right + _i_itemOffsetX, _rect_background.Y + (_rect_background.Height / 2));
 
                 if (_i_itemOffsetX == 0)
                 {
                     // x-axis
-                    g.DrawLines(new Pen(Color.Red, 2.0f), _p_xPoints);
+                    using (Pen pen = new Pen(Color.Red, 2.0f)) { g.DrawLines(pen, _p_xPoints); }
                     DrawText("X: " + gsen.gvec.X.ToString("F2"), new Rectangle(_rect_helpText[0].X + _i_itemOffsetX, _rect_helpText[0].Y, _rect_helpText[0].Width, _rect_helpText[0].Height), tinyRegF, redBrush, TextDirection.Left, g);
 
                     // y-axis
-                    g.DrawLines(new Pen(Color.Green, 2.0f), _p_yPoints);
+                    using (Pen pen = new Pen(Color.Green, 2.0f)) { g.DrawLines(pen, _p_yPoints); }
                     DrawText("Y: " + gsen.gvec.Y.ToString("F2"), new Rectangle(_rect_helpText[1].X + _i_itemOffsetX, _rect_helpText[1].Y, _rect_helpText[1].Width, _rect_helpText[1].Height), tinyRegF, greenBrush, TextDirection.Left, g);
 
                     // z-axis
-                    g.DrawLines(new Pen(Color.Blue, 2.0f), _p_zPoints);
+                    using (Pen pen = new Pen(Color.Blue, 2.0f)) { g.DrawLines(pen, _p_zPoints); }
                     DrawText("Z: " + gsen.gvec.Z.ToString("F2"), new Rectangle(_rect_helpText[2].X + _i_itemOffsetX, _rect_helpText[2].Y, _rect_helpText[2].Width, _rect_helpText[2].Height), tinyRegF, blueBrush, TextDirection.Left, g);
                 }
          
@@ -361,7 +361,7 @@ namespace mToolbox
 
                 g.FillEllipse(redBrush, new Rectangle(_rect_record.X + (int)(8 * _d_factor) + _i_itemOffsetX, _rect_record.Y + (int)(8 * _d_factor),
                             _rect_record.Width - (int)(16 * _d_factor), _rect_record.Height - (int)(16 * _d_factor)));
-                g.DrawEllipse(new Pen(Color.Black), new Rectangle(_rect_record.X + (int)(8 * _d_factor) + _i_itemOffsetX, _rect_record.Y + (int)(8 * _d_factor),
+                g.DrawEllipse(options._blackPen, new Rectangle(_rect_record.X + (int)(8 * _d_factor) + _i_itemOffsetX, _rect_record.Y + (int)(8 * _d_factor),
                             _rect_record.Width - (int)(16 * _d_factor), _rect_record.Height - (int)(16 * _d_factor)));
 
                 //
@@ -380,7 +380,7 @@ namespace mToolbox
             gsen.gvec = gsen.HTCSensor.GetGVector();
 
             int iSize = _p_xPoints.Length;
-            double iMod = _rect_background.Width / iSize;
+            double iMod = (double)_rect_background.Width / iSize;
             double iGRatio = ((_rect_background.Height / 2) - (5 * _d_factor)) / 9.8;
             int iCenter = _rect_background.Height / 2;
             int iMenuOffset = _i_regionStartY;

@@ -199,6 +199,7 @@ namespace mToolbox
         #region dispose
         private void BASE_FORM_Disposed(object sender, System.EventArgs e)
         {
+            tinyBF.Dispose(); tinyBF = null;
             tinyRegF.Dispose(); tinyRegF = null;
             smallRF.Dispose(); smallRF = null;
             mediumRF.Dispose(); mediumRF = null;
@@ -301,7 +302,7 @@ namespace mToolbox
         {
             try
             {
-                while (_i_scrollY != 0 || _i_itemOffsetX > 0 || _i_itemOffsetY > _i_regionStartY || (_i_itemCount > _i_regionEndY / _i_itemSize + 1 && _i_itemOffsetY < -(_i_itemSize * _i_itemCount) + (_i_regionEndY) || (_i_itemCount > _i_regionEndY / _i_itemSize + 1 && _i_itemOffsetY < _i_regionStartY)))
+                while (_i_scrollY != 0 || _i_itemOffsetX > 0 || (_i_itemCount > 0 && _i_itemOffsetY > _i_regionStartY) || (_i_itemCount > _i_regionEndY / _i_itemSize + 1 && _i_itemOffsetY < -(_i_itemSize * _i_itemCount) + (_i_regionEndY) || (_i_itemCount > _i_regionEndY / _i_itemSize + 1 && _i_itemOffsetY < _i_regionStartY)))
                 {
                     if (_i_itemCount > 0)
                     {
@@ -484,7 +485,7 @@ namespace mToolbox
                     while (sr.EndOfStream != true)
                     {
                         readLine = sr.ReadLine();
-                        string[] split = readLine.Split('=');
+                        string[] split = readLine.Split(new char[] { '=' }, 2);
                         if (split[0].StartsWith(key) && split[0].Length == key.Length)
                         {
                             if (split[1].Contains(@"\n"))

@@ -161,7 +161,7 @@ namespace mToolbox
                 this.Invalidate();
             }
 
-            if (_b_screen && rect.IntersectsWith(_rect_calibrate))
+            if (_b_screen && !_b_ruler && rect.IntersectsWith(_rect_calibrate))
             {
                 gsen.GSensor_Calibration();
             }
@@ -270,11 +270,11 @@ namespace mToolbox
 
                 if (!_b_hide)
                 {
-                    utilities.DrawTriangle(g, new Pen(Color.Black), Color.Red, new Rectangle(_rect_hide.X + _i_itemOffsetX, _rect_hide.Y, _rect_hide.Width, _rect_hide.Height), 0, utilities.TriangleDirection.Buttom);
+                    utilities.DrawTriangle(g, options._blackPen, Color.Red, new Rectangle(_rect_hide.X + _i_itemOffsetX, _rect_hide.Y, _rect_hide.Width, _rect_hide.Height), 0, utilities.TriangleDirection.Buttom);
                 }
                 else
                 {
-                    utilities.DrawTriangle(g, new Pen(Color.Black), Color.Green, new Rectangle(_rect_hide.X + _i_itemOffsetX, _rect_hide.Y, _rect_hide.Width, _rect_hide.Height), 0, utilities.TriangleDirection.Top);
+                    utilities.DrawTriangle(g, options._blackPen, Color.Green, new Rectangle(_rect_hide.X + _i_itemOffsetX, _rect_hide.Y, _rect_hide.Width, _rect_hide.Height), 0, utilities.TriangleDirection.Top);
                 }
 
                 #endregion
@@ -377,7 +377,11 @@ namespace mToolbox
                 Cursor.Current = Cursors.Default;
                 this.Invalidate();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Cursor.Current = Cursors.Default;
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void DrawRules(Graphics g)
@@ -518,8 +522,8 @@ namespace mToolbox
             DrawText("Y: ", new Rectangle(_rect_yAngle.X + _i_itemOffsetX, _rect_yAngle.Y, _rect_yAngle.Width, _rect_yAngle.Height), bigBF, blueBrush, TextDirection.Left, g);
             DrawText(_d_angleOffset[1].ToString("F0") + "°", new Rectangle(_rect_yAngle.X + _i_itemOffsetX, _rect_yAngle.Y, _rect_yAngle.Width, _rect_yAngle.Height), mediumBF, blueBrush, TextDirection.Right, g);
 
-            g.DrawLine(new Pen(Color.Green, 5), _i_itemOffsetX, (int)(_i_ppi + (25 * _d_factor)), _point_angleX.X + _i_itemOffsetX, _point_angleX.Y + (int)(25 * _d_factor));
-            g.DrawLine(new Pen(Color.Blue, 5), _i_itemOffsetX, (int)(_i_ppi + (25 * _d_factor)), _point_angleY.X + _i_itemOffsetX, _point_angleY.Y + (int)(25 * _d_factor));
+            using (Pen pen = new Pen(Color.Green, 5)) { g.DrawLine(pen, _i_itemOffsetX, (int)(_i_ppi + (25 * _d_factor)), _point_angleX.X + _i_itemOffsetX, _point_angleX.Y + (int)(25 * _d_factor)); }
+            using (Pen pen = new Pen(Color.Blue, 5)) { g.DrawLine(pen, _i_itemOffsetX, (int)(_i_ppi + (25 * _d_factor)), _point_angleY.X + _i_itemOffsetX, _point_angleY.Y + (int)(25 * _d_factor)); }
             
         }
 
@@ -543,12 +547,12 @@ namespace mToolbox
         private void SensorUpdate(object sender, EventArgs e)
         {
             gsen.gvec = gsen.HTCSensor.GetGVector();
+            gsen.gvec.X -= gsen.calibration.X;
+            gsen.gvec.Y -= gsen.calibration.Y;
 
             if (Math.Abs(gsen.gvec.X - gsen.lastGvec.X) > 0.1 || Math.Abs(gsen.gvec.Y - gsen.lastGvec.Y) > 0.1 || Math.Abs(gsen.gvec.Z - gsen.lastGvec.Z) > 0.1)
             {
                 this.Invalidate();
-                gsen.gvec.X -= gsen.calibration.X;
-                gsen.gvec.Y -= gsen.calibration.Y;
             }
 
             gsen.lastGvec = gsen.gvec;
@@ -624,6 +628,7 @@ namespace mToolbox
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Text = "mToolBox - ";
             this.AutoScroll = true;
+            this.ResumeLayout(false);
         }
 
         #endregion

@@ -57,6 +57,7 @@ namespace mToolbox
         {
             if (_bmp_background != null)
             { _bmp_background.Dispose(); _bmp_background = null; }
+            _bmp_logo.Dispose(); _bmp_logo = null;
         }
         private void SPLASH_SCREEN_Resize(object sender, System.EventArgs e)
         {

@@ -40,6 +40,7 @@ namespace mToolbox{
 		
 		
 		void GPS_Disposed(object sender, EventArgs e){
+			gpsH.Stop();
 			if(_bmp_background != null){
 				_bmp_background.Dispose();
 				_bmp_background = null;
@@ -73,11 +74,11 @@ namespace mToolbox{
 			
 			g.FillRectangle(whiteBrush, new Rectangle(_i_itemOffsetX, this.Height - 50, this.Width/2, 50));
 			DrawText(GetValueFromIni("mtb_back"), new RectangleF(_i_itemOffsetX, this.Height - 50, this.Width/2, 50),smallBF, blackBrush, TextDirection.Center,g);
-			g.DrawRectangle(new Pen(Color.Black), new Rectangle(_i_itemOffsetX, this.Height - 50, this.Width/2, 50));
+			g.DrawRectangle(options._blackPen, new Rectangle(_i_itemOffsetX, this.Height - 50, this.Width/2, 50));
 
 			g.FillRectangle(whiteBrush, new Rectangle(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50));
 			DrawText(GetValueFromIni("mtb_exit"), new RectangleF(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50), smallBF, blackBrush, TextDirection.Center,g);
-			g.DrawRectangle(new Pen(Color.Black), new Rectangle(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50));
+			g.DrawRectangle(options._blackPen, new Rectangle(this.Width/2 + _i_itemOffsetX, this.Height - 50, this.Width/2, 50));
 		}
 
 		protected override void Dispose( bool disposing )

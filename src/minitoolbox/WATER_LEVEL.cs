@@ -377,14 +377,13 @@ namespace mToolbox
 			if(_i_itemOffsetX == 0)
 			{
 				this.gsen.gvec = this.gsen.HTCSensor.GetGVector();
+				gsen.gvec.X -= gsen.calibration.X;
+				gsen.gvec.Y -= gsen.calibration.Y;
 
 				if (Math.Abs(gsen.gvec.X - gsen.lastGvec.X) > 0.1 || Math.Abs(gsen.gvec.Y - gsen.lastGvec.Y) > 0.1)
 				{
 
 					Invalidate();
-
-					gsen.gvec.X -= gsen.calibration.X;
-					gsen.gvec.Y -= gsen.calibration.Y;
 				}
 				gsen.lastGvec = gsen.gvec;
 			}

@@ -1,5 +1,6 @@
 // Stand-in for SharpGis.SharpGps, the GPS receiver library: there is no receiver
-// here, so Start keeps the port and the rate and no fix is ever raised.
+// here, so Start keeps the port and the rate, Stop lets the port go, and no fix
+// is ever raised.
 using System;
 using System.Windows.Forms;
 
@@ -30,6 +31,11 @@ namespace SharpGis.SharpGps
         {
             this.portName = portName;
             this.baudRate = baudRate;
+        }
+
+        public void Stop()
+        {
+            portName = null;
         }
     }
 }

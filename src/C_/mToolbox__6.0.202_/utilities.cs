@@ -220,7 +220,7 @@ namespace mToolbox
                 pt[2].X = rc.X + rc.Width / 2; pt[2].Y = rc.Y + rc.Height - space;
             }
             
-            g.FillPolygon(new SolidBrush(backColor), pt);
+            using (SolidBrush sb = new SolidBrush(backColor)) { g.FillPolygon(sb, pt); }
             g.DrawPolygon(p, pt);
         }
 
@@ -298,7 +298,7 @@ namespace mToolbox
                     while (!sr.EndOfStream)
                     {
                         sTemp = sr.ReadLine();
-                        string[] keyvalue = sTemp.Split('=');
+                        string[] keyvalue = sTemp.Split(new char[] { '=' }, 2);
                         if (keyvalue[0].StartsWith(key) && keyvalue[0].Length == key.Length)
                         {
                             if (keyvalue[1].Contains("\\n"))
@@ -363,14 +363,14 @@ namespace mToolbox
         {
             LogFont lf = new LogFont();
 
-            int density = (int)g.DpiX / 192;
+            float density = g.DpiX / 192;
 
             // the height of the LogFont is calculated in this manner :
             SizeF size = g.MeasureString(s, f);
 
             // we rotate the text 
             lf.Height = (int)(size.Height * density);
-            lf.Escapement = -(angleInDegrees * 9);
+            lf.Escapement = -(angleInDegrees * 10);
             lf.Orientation = lf.Escapement;
             lf.FaceName = f.Name + "\0";
             lf.CharSet = LogFontCharSet.Default;
