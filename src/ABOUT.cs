@@ -118,9 +118,9 @@ namespace mToolbox
 
             Size size_donation = utilities.GetStringRectangle(this, GetValueFromIni("mtb_donation"), smallRF);
 
-            Size size_donate = utilities.GetStringRectangle(this, "EUR", smallBF);
+            Size size_currencyEUR = utilities.GetStringRectangle(this, "EUR", smallBF);
 
-            Size size_currency = utilities.GetStringRectangle(this, "USD", smallBF);
+            Size size_currencyUSD = utilities.GetStringRectangle(this, "USD", smallBF);
 
             Size size_visit = utilities.GetStringRectangle(this, GetValueFromIni("mtb_visit"), smallBF);
 
@@ -206,13 +206,13 @@ namespace mToolbox
 
                     (int)(_bmp_donate.Height * _d_factor));
 
-            _rect_currencyEUR = new Rectangle((_i_screenWidth / 4) - (size_currency.Width / 2) + _i_itemOffsetX,
+            _rect_currencyEUR = new Rectangle((_i_screenWidth / 4) - (size_currencyUSD.Width / 2) + _i_itemOffsetX,
 
                 _rect_donationEUR.Bottom,
 
-                size_donate.Width,
+                size_currencyEUR.Width,
 
-                size_donate.Height);
+                size_currencyEUR.Height);
 
             _rect_donationUSD = new Rectangle((_i_screenWidth - (_i_screenWidth / 4)) - ((int)(_bmp_donate.Width * _d_factor) / 2) + _i_itemOffsetX,
 
@@ -224,13 +224,13 @@ namespace mToolbox
 
                     (int)(_bmp_donate.Height * _d_factor));
 
-            _rect_currencyUSD = new Rectangle((_i_screenWidth / 2 + _i_screenWidth / 4) - (size_currency.Width / 2),
+            _rect_currencyUSD = new Rectangle((_i_screenWidth / 2 + _i_screenWidth / 4) - (size_currencyUSD.Width / 2),
 
                 _rect_donationUSD.Bottom,
 
-                size_currency.Width,
+                size_currencyUSD.Width,
 
-                size_currency.Height);
+                size_currencyUSD.Height);
 
             _rect_visit = new Rectangle((int)(10 * _d_factor) + _i_itemOffsetX,
 

@@ -36,11 +36,11 @@ namespace mToolbox{
 			//augment title
 			this.Text += GetValueFromIni("mtb_lightsensor");
 			
-			this.Disposed += new EventHandler(LightSensorTestForm_Disposed);
+			this.Disposed += new EventHandler(LIGHT_SENSOR_Disposed);
 			this.Resize += new EventHandler(LIGHT_SENSOR_Resize);
 		}
 		
-		void LightSensorTestForm_Disposed(object sender, EventArgs e){
+		void LIGHT_SENSOR_Disposed(object sender, EventArgs e){
 			mySensor.Dispose();
 			mySensor = null;
 			tmrLightSensor.Dispose();

@@ -304,23 +304,23 @@ namespace mToolbox
         private void CheckInput()
         {
             _s_result = "";
-            string allowedChars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZäüöÄÜÖ!\"§$%&/()=?°^`´²³{[]}\\+#,-~*';:_<>|@€µ ";
-            bool isValid = false;
+            string ignoredChars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZäüöÄÜÖ!\"§$%&/()=?°^`´²³{[]}\\+#,-~*';:_<>|@€µ ";
+            bool isIgnored = false;
 
             foreach (char c in tbTextInput.Text)
             {
                 char h = c;
-                isValid = false;
+                isIgnored = false;
 
                 for (int i = 0; i != 96; i++)
                 {
-                    if (h == Convert.ToChar(allowedChars.Substring(i, 1)))
+                    if (h == Convert.ToChar(ignoredChars.Substring(i, 1)))
                     {
-                        isValid = true;
+                        isIgnored = true;
                     }
                 }
 
-                if (!isValid)
+                if (!isIgnored)
                 {
                     _s_result += h;
                 }

@@ -380,8 +380,8 @@ namespace mToolbox
             gsen.gvec = gsen.HTCSensor.GetGVector();
 
             int iSize = _p_xPoints.Length;
-            double iMod = (double)_rect_background.Width / iSize;
-            double iGRatio = ((_rect_background.Height / 2) - (5 * _d_factor)) / 9.8;
+            double dStep = (double)_rect_background.Width / iSize;
+            double dGRatio = ((_rect_background.Height / 2) - (5 * _d_factor)) / 9.8;
             int iCenter = _rect_background.Height / 2;
             int iMenuOffset = _i_regionStartY;
 
@@ -390,18 +390,18 @@ namespace mToolbox
             //
             for (int i = iSize - 1; i > 0; i--)
             {
-                _p_xPoints[i].X = (int)(_rect_background.X + iMod * i);
+                _p_xPoints[i].X = (int)(_rect_background.X + dStep * i);
                 _p_xPoints[i].Y = _p_xPoints[i - 1].Y;
 
-                _p_yPoints[i].X = (int)(_rect_background.X + iMod * i);
+                _p_yPoints[i].X = (int)(_rect_background.X + dStep * i);
                 _p_yPoints[i].Y = _p_yPoints[i - 1].Y;
 
-                _p_zPoints[i].X = (int)(_rect_background.X + iMod * i);
+                _p_zPoints[i].X = (int)(_rect_background.X + dStep * i);
                 _p_zPoints[i].Y = _p_zPoints[i - 1].Y;
             }
 
             // x-axis
-            _p_xPoints[0].X = (int)(_rect_background.X + iMod);
+            _p_xPoints[0].X = (int)(_rect_background.X + dStep);
             if (gsen.gvec.X > _CONST_SENSOR)
             {
                 gsen.gvec.X = _CONST_SENSOR;
@@ -410,10 +410,10 @@ namespace mToolbox
             {
                 gsen.gvec.X = (-_CONST_SENSOR);
             }
-            _p_xPoints[0].Y = (int)((-gsen.gvec.X * iGRatio) + iCenter) + iMenuOffset;
+            _p_xPoints[0].Y = (int)((-gsen.gvec.X * dGRatio) + iCenter) + iMenuOffset;
 
             // y-axis
-            _p_yPoints[0].X = (int)(_rect_background.X + iMod);
+            _p_yPoints[0].X = (int)(_rect_background.X + dStep);
             if (gsen.gvec.Y > _CONST_SENSOR)
             {
                 gsen.gvec.Y = _CONST_SENSOR;
@@ -422,10 +422,10 @@ namespace mToolbox
             {
                 gsen.gvec.Y = (-_CONST_SENSOR);
             }
-            _p_yPoints[0].Y = (int)((-gsen.gvec.Y * iGRatio) + iCenter) + iMenuOffset;
+            _p_yPoints[0].Y = (int)((-gsen.gvec.Y * dGRatio) + iCenter) + iMenuOffset;
 
             // z-axis
-            _p_zPoints[0].X = (int)(_rect_background.X + iMod);
+            _p_zPoints[0].X = (int)(_rect_background.X + dStep);
             if (gsen.gvec.Z > _CONST_SENSOR)
             {
                 gsen.gvec.Z = _CONST_SENSOR;
@@ -434,7 +434,7 @@ namespace mToolbox
             {
                 gsen.gvec.Z = (-_CONST_SENSOR);
             }
-            _p_zPoints[0].Y = (int)((-gsen.gvec.Z * iGRatio) + iCenter) + iMenuOffset;
+            _p_zPoints[0].Y = (int)((-gsen.gvec.Z * dGRatio) + iCenter) + iMenuOffset;
 
             //
             // record log
