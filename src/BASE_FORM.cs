@@ -251,22 +251,22 @@ namespace mToolbox
             using (StringFormat sf = new StringFormat())
             {
                 sf.LineAlignment = StringAlignment.Center;
-                if ((((int)loc & (int)TextDirection.Left) == (int)TextDirection.Left))
+                if ((loc & TextDirection.Left) == TextDirection.Left)
                 {
                     sf.Alignment = StringAlignment.Near;
                     gx.DrawString(tText, fontT, sb, tRect, sf);
                 }
-                else if (((int)loc & (int)TextDirection.Center) == (int)TextDirection.Center)
+                else if ((loc & TextDirection.Center) == TextDirection.Center)
                 {
                     sf.Alignment = StringAlignment.Center;
                     gx.DrawString(tText, fontT, sb, tRect, sf);
                 }
-                else if ((int)loc == (int)TextDirection.Right)
+                else if (loc == TextDirection.Right)
                 {
                     sf.Alignment = StringAlignment.Far;
                     gx.DrawString(tText, fontT, sb, tRect, sf);
                 }
-                else if ((int)loc == (int)TextDirection.None)
+                else if (loc == TextDirection.None)
                 {
                     gx.DrawString(tText, fontT, sb, tRect);
                 }
@@ -363,8 +363,8 @@ namespace mToolbox
                     Invalidate();
                     if (_bForm_previousScreen != null) { _bForm_previousScreen.Invalidate(); }
                     Application.DoEvents();
-                    if (_i_scrollY < 0) { _i_scrollY += (int)(1); }
-                    if (_i_scrollY > 0) { _i_scrollY -= (int)(1); }
+                    if (_i_scrollY < 0) { _i_scrollY += 1; }
+                    if (_i_scrollY > 0) { _i_scrollY -= 1; }
                 }
             }
             catch { }

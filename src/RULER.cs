@@ -309,12 +309,11 @@ namespace mToolbox
 
             foreach (char c in tbTextInput.Text)
             {
-                char h = c;
                 isIgnored = false;
 
                 for (int i = 0; i != 96; i++)
                 {
-                    if (h == Convert.ToChar(ignoredChars.Substring(i, 1)))
+                    if (c == Convert.ToChar(ignoredChars.Substring(i, 1)))
                     {
                         isIgnored = true;
                     }
@@ -322,7 +321,7 @@ namespace mToolbox
 
                 if (!isIgnored)
                 {
-                    _s_result += h;
+                    _s_result += c;
                 }
                 else
                 {
@@ -343,8 +342,7 @@ namespace mToolbox
             CheckInput();
 
             double width, height, digits;
-            Rectangle resolution = Screen.PrimaryScreen.Bounds;
-            width = resolution.Width;
+            width = Screen.PrimaryScreen.Bounds.Width;
             height = Screen.PrimaryScreen.Bounds.Height;
 
             try
@@ -401,9 +399,8 @@ namespace mToolbox
             }
             
             _i_ppcm = (int)(this._i_ppi / _CONST_INCH);
-            int _i_points = ((int)(height / _i_ppcm) + 2) * 2;
-            Point[] _points = new Point[_i_points];
-            _points = GetPoints(x, y, _i_ppcm, _i_points);
+            int _i_points = (height / _i_ppcm + 2) * 2;
+            Point[] _points = GetPoints(x, y, _i_ppcm, _i_points);
 
             for(int i = 0; i < ((_i_points) / 2); i++)
             {
@@ -435,9 +432,8 @@ namespace mToolbox
                 x = (_i_screenWidth / 4);
             }
 
-            _i_points = ((int)((height / _i_ppi)) + 1) * 2;
-            Point[] _inches = new Point[_i_points];
-            _inches = GetPoints(x, y, _i_ppi, _i_points);
+            _i_points = (height / _i_ppi + 1) * 2;
+            Point[] _inches = GetPoints(x, y, _i_ppi, _i_points);
 
             for (int i = 0; i < ((_i_points) / 2); i++)
             {
@@ -539,9 +535,7 @@ namespace mToolbox
 
         private int GetAngles(double radius, int y)
         {
-            int _angle = 0;
-            _angle = (int)(Math.Sqrt((radius * radius) - (y * y)));
-            return _angle;
+            return (int)(Math.Sqrt((radius * radius) - (y * y)));
         }
 
         private void SensorUpdate(object sender, EventArgs e)

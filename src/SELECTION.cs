@@ -235,9 +235,7 @@ namespace mToolbox
             {
                 #region MENU
 
-                _MENU.OfType<MENU>()
-
-                .Where(_M => _M._i_positionY + _i_itemOffsetY > _i_regionStartY - _i_itemSize &&
+                _MENU.Where(_M => _M._i_positionY + _i_itemOffsetY > _i_regionStartY - _i_itemSize &&
 
                              _M._i_positionY + _i_itemOffsetY < _i_regionEndY)
 

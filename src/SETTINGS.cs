@@ -110,18 +110,15 @@ namespace mToolbox
 
         private void AddMenuItem(string Name, int visible, string regKey)
         {
-            bool b;
-            if (visible == 1) b = true; else b = false;
-
             _MENU.Add(new mToolbox.SETTINGS.MENU()
             {
                 _i_id = _i_itemCount,
                 _s_text = Name,
                 _i_positionX = 0,
-                _i_positionY = _rect_topic.Bottom + (int)(10 * _d_factor) + (int)((double)_i_itemSize*0.75)*_i_itemCount,
+                _i_positionY = _rect_topic.Bottom + (int)(10 * _d_factor) + (int)(_i_itemSize*0.75)*_i_itemCount,
                 _i_itemWidth = _i_screenWidth,
-                _i_itemHeight = (int)((double)_i_itemSize * 0.75),
-                _b_visible = b,
+                _i_itemHeight = (int)(_i_itemSize * 0.75),
+                _b_visible = visible == 1,
                 _s_regKey  = regKey
             });
 
@@ -147,7 +144,6 @@ namespace mToolbox
             if (MouseY > _i_regionStartY)
             {
                 _MENU
-                    .OfType<MENU>()
                     .Where(_M =>    _M._i_positionY + _i_itemOffsetY > _i_regionStartY - _i_itemSize &&
                                     _M._i_positionY + _i_itemOffsetY < _i_regionEndY)
                     .ToList()

@@ -381,7 +381,7 @@ namespace mToolbox
 
             int iSize = _p_xPoints.Length;
             double dStep = (double)_rect_background.Width / iSize;
-            double dGRatio = ((_rect_background.Height / 2) - (5 * _d_factor)) / 9.8;
+            double dGRatio = ((_rect_background.Height / 2) - (5 * _d_factor)) / _CONST_SENSOR;
             int iCenter = _rect_background.Height / 2;
             int iMenuOffset = _i_regionStartY;
 

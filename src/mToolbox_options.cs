@@ -8,18 +8,18 @@ namespace mToolbox
 		{
 			if (frm.Height <= 320)
 			{
-				return (double)0.8;
+				return 0.8;
 			}
 			else if (frm.Height > 320 && frm.Height <= 400)
 			{
-				return (double)1.0;
+				return 1.0;
 			}
 			else if (frm.Height > 400 && frm.Height <= 640)
 			{
-				return (double)1.6;
+				return 1.6;
 			}
 
-			return (double)2.0;
+			return 2.0;
 		}
 
 		public static int _itemHeight(BASE_FORM frm)
@@ -148,10 +148,10 @@ namespace mToolbox
 		public static Pen _blackPen = new Pen(Color.Black);
 		public static Pen _grayPen = new Pen(Color.Gray);
 		public static Pen _whitePen = new Pen(Color.White);
-		public static Pen _blackLinePen_2 = new Pen(Color.Black, (float)2.0);
-		public static Pen _blackLinePen_3 = new Pen(Color.Black, (float)3.0);
-		public static Pen _blackLinePen_4 = new Pen(Color.Black, (float)4.0);
-		public static Pen _redLinePen_3 = new Pen(Color.Red, (float)3.0);
+		public static Pen _blackLinePen_2 = new Pen(Color.Black, 2.0f);
+		public static Pen _blackLinePen_3 = new Pen(Color.Black, 3.0f);
+		public static Pen _blackLinePen_4 = new Pen(Color.Black, 4.0f);
+		public static Pen _redLinePen_3 = new Pen(Color.Red, 3.0f);
 		public static SolidBrush _itemFontColor = new SolidBrush(Color.White);
 		public static SolidBrush _itemFontColorPressed = new SolidBrush(Color.Black);
 	}

@@ -250,7 +250,7 @@ namespace mToolbox
                 try
                 {
                     SizeF si = g.MeasureString(source, font);
-                    return new Size((int)si.Width, (int)(g.MeasureString(source, font)).Height);
+                    return new Size((int)si.Width, (int)si.Height);
                 }
                 catch
                 {
